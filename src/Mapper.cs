@@ -58,6 +58,14 @@ namespace DotMapper
 			Hide();
 		}
 		
+		/* Keeps the layer size and sets the scroll bars up for it
+		 */
+		private void InitializeControl(int width, int height)
+		{
+			_size = new Size(width, height);
+			OnResize(System.EventArgs.Empty);
+		}
+		
 		public EntryManager _GetEntryManager()
 		{
 			return _entryManager;
@@ -212,7 +220,7 @@ namespace DotMapper
 
 			// A null argument is an internal call and redraws only the preview's area.
 			if (pe != null) {
-				Rectangle _rectangle = _entryManager.Crop(pe.ClipRectangle);
+				Rectangle _rectangle = _entryManager.Crop(new Rectangle(pe.ClipRectangle.X + hScrollBar1.Value, pe.ClipRectangle.Y + vScrollBar1.Value, pe.ClipRectangle.Width, pe.ClipRectangle.Height));
 				UpdateRectangle(_rectangle);
 			} else if (_currentEntry != null) {
 				UpdateRectangle(_currentEntry._rectangle);

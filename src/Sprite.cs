@@ -17,6 +17,20 @@ namespace DotMapper
 		{
 		}
 
+		/** Loads the bitmap into a surface whose pure white is transparent
+		 */
+		public void LoadFromFile(string file_name)
+		{
+			_surface = new Surface(file_name, new SurfaceDescription(), DeviceSingleton.Get().GetDevice());
+			_surface_description = _surface.SurfaceDescription;
+			_bbox = new Rectangle(0, 0, _surface_description.Width, _surface_description.Height);
+			_file_name = file_name;
+
+			ColorKey transparency = new ColorKey();
+			transparency.ColorSpaceHighValue = Color.FromArgb(255, 255, 255).ToArgb();
+			transparency.ColorSpaceLowValue = Color.FromArgb(255, 255, 255).ToArgb();
+			_surface.SetColorKey(ColorKeyFlags.SourceBlt, transparency);
+		}
 
 	}
 }

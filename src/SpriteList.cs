@@ -32,6 +32,16 @@ namespace DotMapper
 		}
 
 		/// <summary>
+		/// Sets the slot size and the clipper of the panel the sprites are drawn in. The device
+		/// must exist first.
+		/// </summary>
+		public void Initialize()
+		{
+			_size = new System.Drawing.Size(32, 32);
+			_clipper = DeviceSingleton.Get().CreateClipper(_panel);
+		}
+
+		/// <summary>
 		/// Adds every file whose extension is exactly ".bmp". New sprites are appended and the ones
 		/// already loaded are kept.
 		/// </summary>
@@ -186,6 +196,7 @@ namespace DotMapper
 
 		private void _panel_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
+			DrawList();
 		}
 
 		private void _panel_Click(object sender, System.EventArgs e)
