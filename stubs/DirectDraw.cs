@@ -26,7 +26,7 @@ namespace Microsoft.DirectX.DirectDraw
 		// DirectDraw needs the control's window handle, so this creates it.
 		public void SetCooperativeLevel(Control control, CooperativeLevelFlags flags)
 		{
-			control.Handle.ToString();
+			IntPtr handle = control.Handle;
 		}
 
 		// There is no display timing here: never in a vertical blank, and waiting returns at once.
@@ -125,7 +125,7 @@ namespace Microsoft.DirectX.DirectDraw
 
 		public void Draw(Rectangle destination, Surface source, DrawFlags flags)
 		{
-			Draw(destination, source, new Rectangle(0, 0, source._bitmap.Width, source._bitmap.Height), flags);
+			Draw(destination, source, new Rectangle(Point.Empty, source._bitmap.Size), flags);
 		}
 
 		// The source rectangle is stretched into the destination; with KeySource the source's

@@ -45,10 +45,9 @@ namespace Crownwood.Magic.Controls
 			set { Text = value; }
 		}
 
-		// Whether this page is the one its tab control shows; setting it true selects it.
+		// Setting it true selects this page in its tab control.
 		public bool Selected
 		{
-			get { return Parent is TabControl && ((TabControl)Parent).SelectedTab == this; }
 			set {
 				if (value && Parent is TabControl) {
 					((TabControl)Parent).SelectedTab = this;
