@@ -115,13 +115,13 @@ namespace DotMapper
 			if (_rectangle.Left > _description.Width) return new Rectangle(0, 0, 0, 0);
 			if (_rectangle.Top > _description.Height) return new Rectangle(0, 0, 0, 0);
 			
-			// Width is trimmed at the right and bottom edges: on a 1024-wide surface, X 1020 with
-			// width 16 becomes width 4.
+			// The rectangle is trimmed at every edge: on a 1024-wide surface, X 1020 with width 16
+			// becomes width 4, and X -4 with width 16 becomes X 0 with width 12.
 			return new Rectangle() {
 				X		= ((_rectangle.Left > 0) ? _rectangle.Left : 0),
 				Y		= ((_rectangle.Top > 0) ? _rectangle.Top : 0),
-				Width   = ((_rectangle.Right < _description.Width) ? _rectangle.Width : (_description.Width - _rectangle.Left)),
-				Height  = ((_rectangle.Bottom < _description.Height) ? _rectangle.Height : (_description.Height - _rectangle.Top))				
+				Width   = ((_rectangle.Right < _description.Width) ? _rectangle.Right : _description.Width) - ((_rectangle.Left > 0) ? _rectangle.Left : 0),
+				Height  = ((_rectangle.Bottom < _description.Height) ? _rectangle.Bottom : _description.Height) - ((_rectangle.Top > 0) ? _rectangle.Top : 0)				
 			};
 		}
 		
@@ -161,15 +161,16 @@ namespace DotMapper
 		{
 			// Cropping runs first and alters the entry. Entries wholly off the surface are not
 			// recorded.
+			Point origin = entry._rectangle.Location;
 			Rectangle crop = Crop(entry);
 			if (crop.Width == 0 || crop.Height == 0) {
 				return false;
 			}
 			
 			_entries.Add(entry);
-			// The source starts at the sprite's origin with the cropped size, so a sprite clipped
-			// at the right edge loses its right-hand part.
-			_raw.Draw(entry._rectangle, entry._sprite._surface, new Rectangle(0, 0, entry._rectangle.Width, entry._rectangle.Height), DrawFlags.DoNotWait | DrawFlags.KeySource );
+			// The source skips what the crop cut off, so a sprite clipped at the left edge loses its
+			// left-hand part and one clipped at the right edge its right-hand part.
+			_raw.Draw(entry._rectangle, entry._sprite._surface, new Rectangle(crop.X - origin.X, crop.Y - origin.Y, entry._rectangle.Width, entry._rectangle.Height), DrawFlags.DoNotWait | DrawFlags.KeySource );
 			
 			return true;
 		}
@@ -204,11 +205,12 @@ namespace DotMapper
 			byte[,] data = sprite._surface.Lock(LockFlags.DoNotWait);
 						
 			// col counts bytes and advances four per 32-bit pixel.
-			for (int col = 0; col < sprite._bbox.Width; col += 4) {
+			for (int col = 0; col < sprite._bbox.Width * 4; col += 4) {
 				for (int row = 0; row < sprite._bbox.Height; row++) {
 					ByteToPixel(data, col, row);
 				}
 			}			
+			sprite._surface.Unlock();
 		}
 
 		/** Converts 4 bytes into an argb, 32 bit, color value, used for comparisons

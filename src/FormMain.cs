@@ -171,7 +171,7 @@ namespace DotMapper
 			this.tabPage4.Selected = false;
 			this.tabPage4.Size = new System.Drawing.Size(320, 7);
 			this.tabPage4.TabIndex = 6;
-			this.tabPage4.Title = "BG4";
+			this.tabPage4.Title = "BG3";
 
 			// 
 			// button1

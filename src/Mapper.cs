@@ -300,9 +300,10 @@ namespace DotMapper
 				hScrollBar1.Hide();
 			} else {
 				hScrollBar1.Minimum = 0;
-				// The range is the layer size minus the control size: a 1024-wide layer in a
-				// 600-wide control gives 0 to 424.
-				hScrollBar1.Maximum = _size.Width - Width;
+				// The reachable range is the layer size minus the control size: a 1024-wide layer in
+				// a 600-wide control gives 0 to 424. A user reaches only Maximum minus LargeChange
+				// plus one, so Maximum is 7 more.
+				hScrollBar1.Maximum = _size.Width - Width + 7;
 				hScrollBar1.SmallChange = 1;
 				// A large step is one grid cell.
 				hScrollBar1.LargeChange = 8;
@@ -313,7 +314,7 @@ namespace DotMapper
 				vScrollBar1.Hide();
 			} else {
 				vScrollBar1.Minimum = 0;
-				vScrollBar1.Maximum = _size.Height - Height;
+				vScrollBar1.Maximum = _size.Height - Height + 7;
 				vScrollBar1.SmallChange = 1;
 				vScrollBar1.LargeChange = 8;
 				vScrollBar1.Show();	
@@ -377,12 +378,15 @@ namespace DotMapper
 		
 		private void hScrollBar1_Scroll(object sender, System.Windows.Forms.ScrollEventArgs e)
 		{
-			// Any scroll redraws the whole layer at the new offset.
+			// Scroll is raised before the bar takes its new value, so the value is set first. Any
+			// scroll redraws the whole layer at the new offset.
+			hScrollBar1.Value = e.NewValue;
 			UpdateRectangle(new Rectangle(new Point(0, 0), _size));
 		}
 
 		private void vScrollBar1_Scroll(object sender, System.Windows.Forms.ScrollEventArgs e)
 		{
+			vScrollBar1.Value = e.NewValue;
 			UpdateRectangle(new Rectangle(new Point(0, 0), _size));
 		}
 	}

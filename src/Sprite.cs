@@ -24,7 +24,7 @@ namespace DotMapper
 			_surface = new Surface(file_name, new SurfaceDescription(), DeviceSingleton.Get().GetDevice());
 			_surface_description = _surface.SurfaceDescription;
 			_bbox = new Rectangle(0, 0, _surface_description.Width, _surface_description.Height);
-			_file_name = file_name;
+			_file_name = System.IO.Path.GetFileName(file_name);
 
 			ColorKey transparency = new ColorKey();
 			transparency.ColorSpaceHighValue = Color.FromArgb(255, 255, 255).ToArgb();

@@ -55,7 +55,7 @@ namespace DotMapper
 				if( info.Extension == ".bmp" )
 				{
 					Sprite sprite = new Sprite();
-					sprite.LoadFromFile( info.Name );
+					sprite.LoadFromFile( info.FullName );
 
 					_sprites.Add(sprite);
 				}

@@ -70,6 +70,7 @@ namespace Microsoft.DirectX.DirectDraw
 		private SurfaceDescription _description;
 		private ColorKey _key;
 		private bool _keyed = false;
+		private bool _locked = false;
 
 		public Clipper Clipper;
 
@@ -132,6 +133,10 @@ namespace Microsoft.DirectX.DirectDraw
 		// pixels of its colour key are left out.
 		public void Draw(Rectangle destination, Surface source, Rectangle source_rectangle, DrawFlags flags)
 		{
+			// As in DirectDraw, a locked surface can't be drawn from or onto until it is unlocked.
+			if (_locked || source._locked) {
+				throw new InvalidOperationException("The surface is locked.");
+			}
 			ImageAttributes attributes = new ImageAttributes();
 			if ((flags & DrawFlags.KeySource) != 0 && source._keyed) {
 				attributes.SetColorKey(Color.FromArgb(source._key.ColorSpaceLowValue), Color.FromArgb(source._key.ColorSpaceHighValue));
@@ -144,9 +149,10 @@ namespace Microsoft.DirectX.DirectDraw
 		}
 
 		// The bytes of each pixel in memory order (blue, green, red, alpha), indexed
-		// [byte column, row].
+		// [byte column, row]. The surface stays locked until Unlock.
 		public byte[,] Lock(LockFlags flags)
 		{
+			_locked = true;
 			byte[,] data = new byte[_bitmap.Width * 4, _bitmap.Height];
 			for (int row = 0; row < _bitmap.Height; row++) {
 				for (int x = 0; x < _bitmap.Width; x++) {
@@ -158,6 +164,11 @@ namespace Microsoft.DirectX.DirectDraw
 				}
 			}
 			return data;
+		}
+
+		public void Unlock()
+		{
+			_locked = false;
 		}
 
 		// Runs a drawing on the bitmap, or for the primary surface on the clipper's window with the

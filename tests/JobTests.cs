@@ -152,7 +152,7 @@ namespace DotMapper.Tests
 		{
 			Assert.Equal("DotMapper", _form.Text);
 			Assert.Equal(2, _form.GetSpriteList()._sprites.Count);
-			Assert.Equal("BG4", ((Crownwood.Magic.Controls.TabPage)Tabs().TabPages[3]).Title);
+			Assert.Equal("BG3", ((Crownwood.Magic.Controls.TabPage)Tabs().TabPages[3]).Title);
 			for (int i = 0; i < 4; i++) {
 				Assert.False(Layer(i).Visible);
 			}
@@ -166,6 +166,11 @@ namespace DotMapper.Tests
 			Assert.NotNull(Sprite("block.bmp"));
 			Assert.NotEqual(list.BackColor.ToArgb(), ScreenAt(list, 16, 42 + 16));
 			Assert.Equal(list.BackColor.ToArgb(), ScreenAt(list, 16, 37));
+
+			// A folder other than the working one loads by its own path.
+			Environment.CurrentDirectory = Path.GetTempPath();
+			list.SetDirectory(_folder);
+			Assert.Equal(4, list._sprites.Count);
 		}
 
 		[Fact]
@@ -238,9 +243,14 @@ namespace DotMapper.Tests
 		public void ScrollingALayerRedrawsItAtTheNewOffset()
 		{
 			Mapper mapper = PlaceBlock();
-			((HScrollBar)Field(mapper, "hScrollBar1")).Value = 8;
-			Call(mapper, "hScrollBar1_Scroll", null, null);
+			mapper._GetEntryManager().Add(new Entry(Sprite("block.bmp"), new Point(1016, 8)));
+			HScrollBar bar = (HScrollBar)Field(mapper, "hScrollBar1");
+			Call(mapper, "hScrollBar1_Scroll", null, new ScrollEventArgs(ScrollEventType.LargeIncrement, 8));
 			Assert.Equal(Blue, ScreenAt(mapper, 2, 10));
+
+			// The far end a user reaches, Maximum minus LargeChange plus one, shows the last column.
+			Call(mapper, "hScrollBar1_Scroll", null, new ScrollEventArgs(ScrollEventType.Last, bar.Maximum - bar.LargeChange + 1));
+			Assert.Equal(Blue, ScreenAt(mapper, mapper.Width - 2, 10));
 		}
 
 		[Fact]
@@ -287,6 +297,8 @@ namespace DotMapper.Tests
 		public void AnalyseReadsTheSpritePixels()
 		{
 			Layer(0)._GetEntryManager().Analyse(new Entry(Sprite("ball.bmp"), Point.Empty));
+			// The surface is unlocked again, so the sprite can still be placed.
+			Assert.True(Layer(0)._GetEntryManager().Add(new Entry(Sprite("ball.bmp"), Point.Empty)));
 		}
 
 		[Fact]
