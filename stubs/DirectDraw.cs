@@ -133,8 +133,8 @@ namespace Microsoft.DirectX.DirectDraw
 		// pixels of its colour key are left out.
 		public void Draw(Rectangle destination, Surface source, Rectangle source_rectangle, DrawFlags flags)
 		{
-			// As in DirectDraw, a locked surface can't be drawn from or onto until it is unlocked.
-			if (_locked || source._locked) {
+			// As in DirectDraw, a locked surface can't be drawn from until it is unlocked.
+			if (source._locked) {
 				throw new InvalidOperationException("The surface is locked.");
 			}
 			ImageAttributes attributes = new ImageAttributes();
