@@ -71,7 +71,7 @@ namespace DotMapper
 			return _entryManager;
 		}
 		
-		public void test(EntryManager manager)
+		public void DrawManager(EntryManager manager)
 		{
 			UpdateRectangle(manager);			
 		}

@@ -302,12 +302,12 @@ namespace DotMapper.Tests
 		}
 
 		[Fact]
-		public void TestDrawsTheVisiblePartOfAManagerIntoTheMapper()
+		public void DrawManagerDrawsTheVisiblePartOfAManagerIntoTheMapper()
 		{
 			Mapper mapper = ShowLayer(1);
 			EntryManager manager = Layer(0)._GetEntryManager();
 			manager.Add(new Entry(Sprite("block.bmp"), new Point(8, 8)));
-			mapper.test(manager);
+			mapper.DrawManager(manager);
 			Assert.Equal(Blue, ScreenAt(mapper, 10, 10));
 		}
 
