@@ -4,10 +4,6 @@
 using System;
 using System.Windows.Forms;
 
-namespace MagicLibrary
-{
-}
-
 namespace Crownwood.Magic.Controls
 {
 	public class TabControl : System.Windows.Forms.TabControl
