@@ -57,7 +57,7 @@ namespace DotMapper
 			Clipper clipper = new Clipper();
 			// The clipper confines blits on the primary surface to the visible area of this
 			// control's window.
-			clipper.Window = (Control)parent;
+			clipper.Window = parent;
 			
 			return clipper;
 		}

@@ -218,9 +218,7 @@ namespace DotMapper
 		private uint ByteToPixel(byte[,] data, int col, int row)
 		{
 			// The first byte becomes the top byte: bytes 0x11, 0x22, 0x33, 0x44 give 0x11223344.
-			uint result = data[col + 3, row] | (uint) data[col + 2, row] << 8 | (uint) data[col + 1, row] << 16 | (uint) data[col, row] << 24;
-			
-			return result;
+			return data[col + 3, row] | (uint) data[col + 2, row] << 8 | (uint) data[col + 1, row] << 16 | (uint) data[col, row] << 24;
 		}
 		
 		/** Get the entry at the specified index

@@ -39,12 +39,9 @@ namespace DotMapper
 
 		public void Add(EntryManager manager)
 		{
-			SwitchedManager new_mgr;
-
 			// A wrapped manager starts switched off, which matches an unchecked box. Nothing is
 			// drawn or exported until its box is checked.
-			new_mgr = new SwitchedManager(manager);
-			_managers.Add(new_mgr);
+			_managers.Add(new SwitchedManager(manager));
 		}
 
 		public void Draw(Mapper mapper, Rectangle destination)
@@ -265,11 +262,7 @@ namespace DotMapper
 				{
 					// Names follow list position, e.g. export_bg_2 for the third manager. No
 					// extension is added here.
-					string file_path="";
-					file_path += "export_bg_";
-					file_path += i;
-
-					dev_mgr._manager.Export( file_path );
+					dev_mgr._manager.Export( "export_bg_" + i );
 				}
 			}
 		}
