@@ -35,8 +35,8 @@ namespace DotMapper
 			ColorKey _transparency = new ColorKey();
 			// Pure white is the source color key, so blits from this surface that use the source
 			// key skip its white background.
-			_transparency.ColorSpaceHighValue = Color.FromArgb(255, 255, 255).ToArgb();
-			_transparency.ColorSpaceLowValue = Color.FromArgb(255, 255, 255).ToArgb();
+			_transparency.ColorSpaceHighValue = Color.White.ToArgb();
+			_transparency.ColorSpaceLowValue = Color.White.ToArgb();
 			      
 			_raw.SetColorKey(ColorKeyFlags.SourceBlt, _transparency);
 			
@@ -105,15 +105,15 @@ namespace DotMapper
 		{
 			// A manager that was never initialized crops everything to empty.
 			if (_raw == null)  { 
-				return new Rectangle(0, 0, 0, 0);
+				return Rectangle.Empty;
 			}
 			
 			// A rectangle entirely off the surface collapses to empty. Callers treat zero width or
 			// height as nothing to draw.
-			if (_rectangle.Right < 0) return new Rectangle(0, 0, 0, 0);
-			if (_rectangle.Bottom < 0) return new Rectangle(0, 0, 0, 0);
-			if (_rectangle.Left > _description.Width) return new Rectangle(0, 0, 0, 0);
-			if (_rectangle.Top > _description.Height) return new Rectangle(0, 0, 0, 0);
+			if (_rectangle.Right < 0) return Rectangle.Empty;
+			if (_rectangle.Bottom < 0) return Rectangle.Empty;
+			if (_rectangle.Left > _description.Width) return Rectangle.Empty;
+			if (_rectangle.Top > _description.Height) return Rectangle.Empty;
 			
 			// The rectangle is trimmed at every edge: on a 1024-wide surface, X 1020 with width 16
 			// becomes width 4, and X -4 with width 16 becomes X 0 with width 12.
@@ -182,7 +182,7 @@ namespace DotMapper
 		{
 			// With nothing to undo, an empty rectangle is returned and callers skip drawing it.
 			if (_entries.Count == 0) {
-				return new Rectangle(0, 0, 0, 0);
+				return Rectangle.Empty;
 			}
 			
 			// Only the newest entry is removed, which gives last-in-first-out undo.

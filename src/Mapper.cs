@@ -381,13 +381,13 @@ namespace DotMapper
 			// Scroll is raised before the bar takes its new value, so the value is set first. Any
 			// scroll redraws the whole layer at the new offset.
 			hScrollBar1.Value = e.NewValue;
-			UpdateRectangle(new Rectangle(new Point(0, 0), _size));
+			UpdateRectangle(new Rectangle(Point.Empty, _size));
 		}
 
 		private void vScrollBar1_Scroll(object sender, System.Windows.Forms.ScrollEventArgs e)
 		{
 			vScrollBar1.Value = e.NewValue;
-			UpdateRectangle(new Rectangle(new Point(0, 0), _size));
+			UpdateRectangle(new Rectangle(Point.Empty, _size));
 		}
 	}
 }

@@ -27,8 +27,8 @@ namespace DotMapper
 			_file_name = System.IO.Path.GetFileName(file_name);
 
 			ColorKey transparency = new ColorKey();
-			transparency.ColorSpaceHighValue = Color.FromArgb(255, 255, 255).ToArgb();
-			transparency.ColorSpaceLowValue = Color.FromArgb(255, 255, 255).ToArgb();
+			transparency.ColorSpaceHighValue = Color.White.ToArgb();
+			transparency.ColorSpaceLowValue = Color.White.ToArgb();
 			_surface.SetColorKey(ColorKeyFlags.SourceBlt, transparency);
 		}
 
