@@ -90,7 +90,7 @@ namespace DotMapper
 			return _raw;
 		}
 		
-		/* Crops a rectangle down to avvoid any out of bounds processing
+		/* Crops a rectangle down to avoid any out of bounds processing
 		 */
 		public Rectangle Crop(Entry entry)
 		{
@@ -99,7 +99,7 @@ namespace DotMapper
 			return entry._rectangle;
 		}
 		
-		/* Crops a rectangle down to avvoid any out of bounds processing
+		/* Crops a rectangle down to avoid any out of bounds processing
 		 */
 		public Rectangle Crop(Rectangle _rectangle)
 		{

@@ -45,9 +45,9 @@ namespace DotMapper
 		/// Adds every file whose extension is exactly ".bmp". New sprites are appended and the ones
 		/// already loaded are kept.
 		/// </summary>
-		public void SetDirectory(string direct)
+		public void SetDirectory(string directory)
 		{
-			System.IO.DirectoryInfo dir_info = new System.IO.DirectoryInfo( direct );
+			System.IO.DirectoryInfo dir_info = new System.IO.DirectoryInfo( directory );
 			System.IO.FileInfo[] file_info = dir_info.GetFiles();
 			
 			foreach( System.IO.FileInfo info in  file_info )
@@ -98,7 +98,7 @@ namespace DotMapper
 			
 			dev_singleton.SetClipper( _clipper );
 			
-			int sprite_buffer = 0;
+			int slot_top = 0;
 			
 			
 			// Drawing starts at the scrolled-to sprite. With a height of 32, slots fall at y 0,
@@ -109,7 +109,7 @@ namespace DotMapper
 				Microsoft.DirectX.DirectDraw.Surface surface = dev_singleton.GetSurface();
 				
 				
-				Rectangle rect = new Rectangle(this.PointToScreen(new Point(0, sprite_buffer)), this._size);
+				Rectangle rect = new Rectangle(this.PointToScreen(new Point(0, slot_top)), this._size);
 				
 				// The selected slot gets a 1-pixel highlight border around a lighter fill. Each
 				// channel is raised by 60 and capped at 255.
@@ -127,7 +127,7 @@ namespace DotMapper
 				
 				surface.Draw( rect, sprite._surface, DrawFlags.Wait | DrawFlags.KeySource );
 				
-				sprite_buffer = sprite_buffer + _size.Height + 10;
+				slot_top = slot_top + _size.Height + 10;
 			}
 		}
 
